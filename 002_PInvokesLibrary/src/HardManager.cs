@@ -532,7 +532,7 @@ namespace PInvokesLibrary
             long freeBytesAvailable = 0;
             long totalBytes = 0;
             long totalFreeBytes = 0;
-            if (!GetDiskFreeSpaceEx(directoryName, ref totalFreeBytes, ref totalBytes, ref freeBytesAvailable))
+            if (!GetDiskFreeSpaceEx(directoryName, ref freeBytesAvailable, ref totalBytes, ref totalFreeBytes))
                 throw new Exception("Error retrieving free disk space");
             return freeBytesAvailable;
         }
