@@ -607,9 +607,9 @@ namespace Dbasic
             b4pdir = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
 
             cPPC = "true";
-            if (b4pdir.StartsWith(@"file:\"))
+            if (b4pdir.StartsWith("file:" + Path.DirectorySeparatorChar))
             {
-                b4pdir = b4pdir.Remove(0, 6);
+                b4pdir = b4pdir.Remove(0, 5).TrimStart('\\');
                 if (Environment.OSVersion.Platform != PlatformID.WinCE)
                     cPPC = "false";
             }
