@@ -8,7 +8,8 @@ namespace Dbasic.EnhancedControls
     using System.Windows.Forms;
 
     /// <summary>
-    /// A control whose own events can be tied to a sub by name at run time.
+    /// An object that ties its own events to a sub by name at run time. b4p.AddRuntimeEvent ties
+    /// any other object's events through CEnhancedObject.
     /// </summary>
     public interface IEnhancedControl
     {
@@ -63,7 +64,7 @@ namespace Dbasic.EnhancedControls
         }
     }
 
-    public class CEnhancedForm : Form, IEnhancedControl
+    public class CEnhancedForm : Form
     {
         private b4p b4p;
         public string name;
@@ -95,11 +96,6 @@ namespace Dbasic.EnhancedControls
             FormClosed += delegate { if (this == b4p.mainForm) b4p.CloseProgram(); };
         }
 
-        public void AddRunTimeEvent(string eventName, string subName)
-        {
-            b4p.CEnhancedObject.AddRunTimeEvent(this, name, eventName, subName);
-        }
-
         /// <summary>
         /// The first form shown becomes the main form.
         /// </summary>
@@ -122,7 +118,7 @@ namespace Dbasic.EnhancedControls
         }
     }
 
-    public class CEnhancedButton : Button, IEnhancedControl
+    public class CEnhancedButton : Button
     {
         private b4p b4p;
         public string name;
@@ -134,16 +130,11 @@ namespace Dbasic.EnhancedControls
 
         public void AddEvents()
         {
-            AddRunTimeEvent("Click", name + "_click");
-        }
-
-        public void AddRunTimeEvent(string eventName, string subName)
-        {
-            b4p.CEnhancedObject.AddRunTimeEvent(this, name, eventName, subName);
+            b4p.CEnhancedObject.AddRunTimeEvent(this, name, "Click", name + "_click");
         }
     }
 
-    public class CEnhancedCheckBox : CheckBox, IEnhancedControl
+    public class CEnhancedCheckBox : CheckBox
     {
         private b4p b4p;
         public string name;
@@ -158,16 +149,11 @@ namespace Dbasic.EnhancedControls
         /// </summary>
         public void AddEvents()
         {
-            AddRunTimeEvent("Click", name + "_click");
-        }
-
-        public void AddRunTimeEvent(string eventName, string subName)
-        {
-            b4p.CEnhancedObject.AddRunTimeEvent(this, name, eventName, subName);
+            b4p.CEnhancedObject.AddRunTimeEvent(this, name, "Click", name + "_click");
         }
     }
 
-    public class CEnhancedNumUpDown : NumericUpDown, IEnhancedControl
+    public class CEnhancedNumUpDown : NumericUpDown
     {
         private b4p b4p;
         public string name;
@@ -179,23 +165,16 @@ namespace Dbasic.EnhancedControls
 
         public void AddEvents()
         {
-            AddRunTimeEvent("ValueChanged", name + "_valuechanged");
-        }
-
-        public void AddRunTimeEvent(string eventName, string subName)
-        {
-            b4p.CEnhancedObject.AddRunTimeEvent(this, name, eventName, subName);
+            b4p.CEnhancedObject.AddRunTimeEvent(this, name, "ValueChanged", name + "_valuechanged");
         }
     }
 
-    public class CEnhancedLabel : Label, IEnhancedControl
+    public class CEnhancedLabel : Label
     {
-        private b4p b4p;
         public string name;
 
         public CEnhancedLabel(b4p b4p)
         {
-            this.b4p = b4p;
         }
 
         public bool MyEnabled
@@ -212,14 +191,9 @@ namespace Dbasic.EnhancedControls
             get { return BackColor == Color.Transparent; }
             set { if (value) BackColor = Color.Transparent; }
         }
-
-        public void AddRunTimeEvent(string eventName, string subName)
-        {
-            b4p.CEnhancedObject.AddRunTimeEvent(this, name, eventName, subName);
-        }
     }
 
-    public class CEnhancedTimer : Timer, IEnhancedControl
+    public class CEnhancedTimer : Timer
     {
         private b4p b4p;
         public string name;
@@ -231,12 +205,7 @@ namespace Dbasic.EnhancedControls
 
         public void AddEvents()
         {
-            AddRunTimeEvent("Tick", name + "_tick");
-        }
-
-        public void AddRunTimeEvent(string eventName, string subName)
-        {
-            b4p.CEnhancedObject.AddRunTimeEvent(this, name, eventName, subName);
+            b4p.CEnhancedObject.AddRunTimeEvent(this, name, "Tick", name + "_tick");
         }
     }
 
