@@ -126,8 +126,11 @@ public class HardManagerTests
     }
 
     [Fact]
-    public void RingerVolumeIsSetAndReadBackAndLevelsOutside0To5AreRefused()
+    public void RingerVolumeIsSetAndReadBackAndLevelsOutside0To5AreRefusedAndAMissingKeyReadsAsMinus1()
     {
+        // Without the key the ringer volume reads as -1.
+        Registry.CurrentUser.DeleteSubKeyTree(@"ControlPanel\SoundCategories\Ring", false);
+        Assert.Equal(-1, HardManager.GetRingerVolume());
         // The device holds this key; Mono's registry starts without it.
         Registry.CurrentUser.CreateSubKey(@"ControlPanel\SoundCategories\Ring").Close();
         Assert.True(HardManager.SetRingerVolume(2));

@@ -304,7 +304,8 @@ namespace PInvokesLibrary
         public static int GetRingerVolume()
         {
             RegistryKey registryKey = Registry.CurrentUser.OpenSubKey("ControlPanel\\SoundCategories\\Ring");
-            // Returns -1 when InitVol is absent.
+            // Returns -1 when the key or InitVol is absent.
+            if (registryKey == null) return -1;
             int RingerVolume = (int)registryKey.GetValue("InitVol", -1);
             registryKey.Close();
             return RingerVolume;
