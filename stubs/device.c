@@ -59,8 +59,6 @@ static int waveVolume = -1;
 static SNDFILEINFO sounds[SOUND_EVENTS];
 static int videoPowerState = 1;
 static SCHEDULED_RUN scheduledRuns[SCHEDULED_APPS];
-static int systemPowerState = 0x00010000;
-static int ledOffOnBlink[LED_COUNT];
 
 #define LOG(...) (fprintf(stderr, "device: " __VA_ARGS__), fputc('\n', stderr), fflush(stderr))
 
@@ -192,7 +190,6 @@ void SHIdleTimerReset(void)
 
 int SetSystemPowerState(const char *psState, int stateFlags, int stateOptions)
 {
-    systemPowerState = stateFlags;
     LOG("SetSystemPowerState(%s, 0x%08x, 0x%x) -> 0", psState ? psState : "null", (unsigned)stateFlags, (unsigned)stateOptions);
     return 0;
 }
@@ -221,7 +218,6 @@ int NLedSetDevice(short nID, const NLED_SETTINGS_INFO *info)
         LOG("NLedSetDevice(%d) -> 0", nID);
         return 0;
     }
-    ledOffOnBlink[info->LedNum] = info->OffOnBlink;
     LOG("NLedSetDevice(%d, LED %u %s) -> 1", nID, info->LedNum, info->OffOnBlink == 0 ? "off" : info->OffOnBlink == 1 ? "on" : "blink");
     return 1;
 }
