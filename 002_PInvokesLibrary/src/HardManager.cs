@@ -325,11 +325,11 @@ namespace PInvokesLibrary
 
                 AudioUpdate();
 
-                const uint WM_FINALAPPCLOSING = 0x001A;
-                const uint WPO_OPENFORCONTROLPANEL = 12290;
+                const uint WM_SETTINGCHANGE = 0x001A;
+                const uint SETTINGCHANGE_RESET = 12290;
                 // Broadcast to the desktop window after the write, with AudioUpdate applying the
                 // new registry value first.
-                SendMessage(GetDesktopWindow(), WM_FINALAPPCLOSING, new IntPtr(WPO_OPENFORCONTROLPANEL), IntPtr.Zero);
+                SendMessage(GetDesktopWindow(), WM_SETTINGCHANGE, new IntPtr(SETTINGCHANGE_RESET), IntPtr.Zero);
             }
             // Returns true even if the key could not be opened; in that case nothing is written.
             return true;
