@@ -344,8 +344,7 @@ namespace PInvokesLibrary
             uint leftVolume = volume & 0x0000FFFF;
             uint rightVolume = (volume & 0xFFFF0000) >> 16;
 
-            int percent = (int)(100 * (Math.Min(leftVolume, rightVolume) / (double)0xFFFF));
-            return percent;
+            return (int)(100 * (Math.Min(leftVolume, rightVolume) / (double)0xFFFF));
         }
 
         /// <summary>
@@ -358,8 +357,7 @@ namespace PInvokesLibrary
                 throw new ArgumentOutOfRangeException("percent");
 
             UInt16 singleChannelVolume = Convert.ToUInt16(0xFFFF * percent / 100);
-            UInt32 result = (((UInt32)singleChannelVolume) << 16) + singleChannelVolume;
-            return result;
+            return (((UInt32)singleChannelVolume) << 16) + singleChannelVolume;
         }
 
         //---------------PUBLIC EXPOSED METHODS--------------//
@@ -377,7 +375,7 @@ namespace PInvokesLibrary
             }
             // VIDEO_POWER_MANAGEMENT layout: byte length (12), DPMS version, then the requested
             // power state.
-            int[] parm = { 3 * System.Runtime.InteropServices.Marshal.SizeOf(typeof(int)), (int)_VIDEO_POWER_STATE.VideoPowerOn, 1 };
+            int[] parm = { 3 * System.Runtime.InteropServices.Marshal.SizeOf(typeof(int)), (int)_VIDEO_POWER_STATE.VideoPowerOn, (int)_VIDEO_POWER_STATE.VideoPowerOn };
             ExtEscape(hdc, SETPOWERMANAGEMENT, parm[0], parm, 0, IntPtr.Zero);
             ReleaseDC(IntPtr.Zero, hdc);
             return true;
