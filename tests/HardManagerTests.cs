@@ -7,8 +7,8 @@ using PInvokesLibrary;
 using Xunit;
 
 /// <summary>
-/// HardManager (002) on the device stand-in; the device's state is read back through the same
-/// device calls that the stand-in serves.
+/// The device build of HardManager on the device stand-in; the device's state is read back
+/// through the same device calls that the stand-in serves.
 /// </summary>
 public class HardManagerTests
 {
